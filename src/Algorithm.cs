@@ -19,9 +19,9 @@ public class Algorithm
 		}
 		// Advisors and Elephants are skipped, so they never count as giving check here.
 		List<ChessType> murderousCheck = new List<ChessType>(){ChessType.Advisor1, ChessType.Advisor2, ChessType.Elephant1, ChessType.Elephant2};
-		for (int y = 0; y < GB.NUMBER_OF_ROW; y++)
+		for (int y = 0; y < BoardManager.MAX_ROW; y++)
 		{
-			for(int x = 0; x < GB.NUMBER_OF_COL; x++)
+			for(int x = 0; x < BoardManager.MAX_COL; x++)
 			{
 				Chess chess = matrix[y,x];
 				if (chess == null)
@@ -63,7 +63,7 @@ public class Algorithm
 	/// </summary>
 	public static bool IsCheckMatch(Chess[,] matrix, ChessGroup groupToCheck)
 	{
-		Chess[,] board = new Chess[GB.NUMBER_OF_ROW,GB.NUMBER_OF_COL];
+		Chess[,] board = new Chess[BoardManager.MAX_ROW,BoardManager.MAX_COL];
 		// This is a shallow copy: the Chess objects are shared, and only the cells of the copy are
 		// rewritten.
 		System.Array.Copy(matrix, 0, board, 0, matrix.Length);
@@ -72,9 +72,9 @@ public class Algorithm
 		{
 			enemyGroup = ChessGroup.Red;
 		}
-		for (int y = 0; y < GB.NUMBER_OF_ROW; y++)
+		for (int y = 0; y < BoardManager.MAX_ROW; y++)
 		{
-			for(int x = 0; x < GB.NUMBER_OF_COL; x++)
+			for(int x = 0; x < BoardManager.MAX_COL; x++)
 			{
 				Chess chess = matrix[y,x];
 				if (chess == null)

@@ -472,7 +472,7 @@ public class BoardManager : MonoBehaviour
 
             // A move is shown as forbidden when, after it is made, the mover's own general is in
             // check.
-            if (Algorithm.IsChecking(virtualMatrix, chess.chessGroup == ChessGroup.Blue ? ChessGroup.Blue : ChessGroup.Red))
+            if (Algorithm.IsChecking(virtualMatrix, chess.chessGroup == ChessGroup.Blue ? ChessGroup.Red : ChessGroup.Blue))
             {
                 // The board is restored before the next candidate is tried. Otherwise an earlier
                 // trial would stay on the board and affect the later check tests.
@@ -711,7 +711,7 @@ public class BoardManager : MonoBehaviour
             UIManager.instance.CountOppTime();
             // The engine only moves in AI and posture modes. Online and two-player turns wait for
             // input.
-            if (ChessOnline.instance.chessMode == ChessMode.AI || ChessOnline.instance.chessMode == ChessMode.Posture)
+            if (ChessOnline.instance.chessMode == ChessMode.SinglePlayer || ChessOnline.instance.chessMode == ChessMode.Posture)
             {
                 if(!isReviewing)
                      AIGo();
@@ -746,7 +746,7 @@ public class BoardManager : MonoBehaviour
                 UIManager.instance.StartWinEffect();
         }
         // Only finished AI games are saved, and a replayed match is never saved a second time.
-        if(ChessOnline.instance.chessMode == ChessMode.AI && !this.isReviewing)
+        if(ChessOnline.instance.chessMode == ChessMode.SinglePlayer && !this.isReviewing)
         {
             SqliteManager.instance.SaveGameToDatabase(UIManager.instance.MoveState, isYouWin, ChessOnline.instance.AILevel, ChessOnline.instance.isMeMoveFirst ? 0 : 1);
         }
@@ -1090,7 +1090,7 @@ public class BoardManager : MonoBehaviour
     {
         if (isReviewing) return;
         // A replay starts from the side that moved first in the recorded game.
-        ChessOnline.instance.groupToAction = ChessOnline.instance.isMeMoveFirst ? ChessGroup.Blue : ChessGroup.Red;
+        ChessOnline.instance.groupToAction = ChessOnline.instance.isMeMoveFirst ? ChessGroup.Red : ChessGroup.Blue;
 
         HideAllPoint();
         selectionFlash.gameObject.SetActive(false);

@@ -99,7 +99,7 @@ public class ChessOnline
 
     /// <summary>
     /// The start squares are given with row 0 as the home rank. The side that does not belong to
-    /// the player is mirrored to row NUMBER_OF_ROW - 1 - y, so the player's side stays at row 0 and
+    /// the player is mirrored to row MAX_ROW - 1 - y, so the player's side stays at row 0 and
     /// the other side is moved to the far edge.
     /// </summary>
     public void Reset()
@@ -110,7 +110,7 @@ public class ChessOnline
             SetFirstPosition(item);
             if (meChessGroup == ChessGroup.Blue)
             {
-                item.y = (byte)(GB.NUMBER_OF_ROW - 1 - item.y);
+                item.y = (byte)(BoardManager.MAX_ROW - 1 - item.y);
             }
         }
 
@@ -119,7 +119,7 @@ public class ChessOnline
             SetFirstPosition(item);
             if (meChessGroup != ChessGroup.Blue)
             {
-                item.y = (byte)(GB.NUMBER_OF_ROW - 1 - item.y);
+                item.y = (byte)(BoardManager.MAX_ROW - 1 - item.y);
             }
         }
     }
