@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LeaderboardManager : MonoSingleton<LeaderboardManager>
+{
+	public void ShowLeaderBoard()
+	{
+		Social.ShowLeaderboardUI();
+	}
+}
