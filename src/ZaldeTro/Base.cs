@@ -233,7 +233,7 @@ namespace ZaldeTro
 
             // EmitOnPing routes pings to OnMessage, where they are discarded.
             ws.EmitOnPing = true;
-            ws.ConnectAsync();
+            System.Threading.Tasks.Task.Run(() => ws.Connect());
         }
 
         public void OnOpen(object sender, EventArgs args)
@@ -266,7 +266,7 @@ namespace ZaldeTro
         public void Send(byte[] bytes)
         {
             // The send completes asynchronously, and its result is not reported.
-            ws.SendAsync(bytes, null);
+            System.Threading.Tasks.Task.Run(() => ws.Send(bytes));
         }
     }
 
