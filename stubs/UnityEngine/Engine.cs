@@ -93,12 +93,15 @@ namespace UnityEngine
                 }
         }
 
-        static IEnumerable<MonoBehaviour> Running()
+        /// <summary>
+        /// The message to every started behaviour that is still enabled and active when its turn comes.
+        /// </summary>
+        static void SendToRunning(string message)
         {
-            return behaviours.OfType<MonoBehaviour>().Where(m => m.started && m.enabled && !m.destroyed && m.gameObject.activeInHierarchy).ToList();
+            foreach (MonoBehaviour m in behaviours.OfType<MonoBehaviour>().Where(m => m.started).ToList())
+                if (m.enabled && !m.destroyed && m.gameObject.activeInHierarchy)
+                    Send(m, message);
         }
-
-        public static float time { get; private set; }
 
         /// <summary>
         /// One frame: Start for what has not started, FixedUpdate, Update, coroutines, then the
@@ -113,16 +116,11 @@ namespace UnityEngine
                     m.started = true;
                     Send(m, "Start");
                 }
-            foreach (MonoBehaviour m in Running())
-                if (m.started && !m.destroyed && m.gameObject.activeInHierarchy)
-                    Send(m, "FixedUpdate");
-            foreach (MonoBehaviour m in Running())
-                if (m.started && !m.destroyed && m.gameObject.activeInHierarchy)
-                    Send(m, "Update");
+            SendToRunning("FixedUpdate");
+            SendToRunning("Update");
             foreach (Coroutine co in coroutines.ToArray())
                 if (coroutines.Contains(co) && !co.Advance())
                     coroutines.Remove(co);
-            time += Time.deltaTime;
             EndOfFrame();
         }
 
