@@ -67,49 +67,56 @@ public static class Program
         if (words.Length == 0)
             return true;
         string arg = words.Length > 1 ? words[1] : "";
-        switch (words[0])
+        try
         {
-            case "quit":
-                return false;
-            case "wait":
-                for (int i = (int)Math.Round(double.Parse(arg) * 50); i > 0 && !Application.quitRequested; i--)
-                {
-                    Engine.RunFrame();
-                    if (realTime)
-                        Thread.Sleep(20);
-                }
-                return true;
-            case "click":
-                Button button = Find<Button>(arg).FirstOrDefault(b => b.interactable);
-                if (button == null)
-                    Console.WriteLine("no button " + arg);
-                else
-                    button.onClick.Invoke();
-                break;
-            case "toggle":
-            case "untoggle":
-                Toggle toggle = Find<Toggle>(arg).FirstOrDefault();
-                if (toggle == null)
-                    Console.WriteLine("no toggle " + arg);
-                else
-                    toggle.isOn = words[0] == "toggle";
-                break;
-            case "choose":
-                Dropdown dropdown = Find<Dropdown>(arg).FirstOrDefault();
-                if (dropdown == null || words.Length < 3)
-                    Console.WriteLine("no dropdown " + arg);
-                else
-                    dropdown.value = int.Parse(words[2]);
-                break;
-            case "tap":
-                Tap(int.Parse(arg), int.Parse(words[2]));
-                break;
-            case "show":
-                Show();
-                break;
-            default:
-                Console.WriteLine("no command " + words[0]);
-                break;
+            switch (words[0])
+            {
+                case "quit":
+                    return false;
+                case "wait":
+                    for (int i = (int)Math.Round(double.Parse(arg) * 50); i > 0 && !Application.quitRequested; i--)
+                    {
+                        Engine.RunFrame();
+                        if (realTime)
+                            Thread.Sleep(20);
+                    }
+                    return true;
+                case "click":
+                    Button button = Find<Button>(arg).FirstOrDefault(b => b.interactable);
+                    if (button == null)
+                        Console.WriteLine("no button " + arg);
+                    else
+                        button.onClick.Invoke();
+                    break;
+                case "toggle":
+                case "untoggle":
+                    Toggle toggle = Find<Toggle>(arg).FirstOrDefault();
+                    if (toggle == null)
+                        Console.WriteLine("no toggle " + arg);
+                    else
+                        toggle.isOn = words[0] == "toggle";
+                    break;
+                case "choose":
+                    Dropdown dropdown = Find<Dropdown>(arg).FirstOrDefault();
+                    if (dropdown == null || words.Length < 3)
+                        Console.WriteLine("no dropdown " + arg);
+                    else
+                        dropdown.value = int.Parse(words[2]);
+                    break;
+                case "tap":
+                    Tap(int.Parse(arg), int.Parse(words[2]));
+                    break;
+                case "show":
+                    Show();
+                    break;
+                default:
+                    Console.WriteLine("no command " + words[0]);
+                    break;
+            }
+        }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+        {
+            Console.WriteLine("no command " + line);
         }
         Engine.RunFrame();
         return true;
