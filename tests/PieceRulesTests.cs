@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -7,15 +8,20 @@ public class PieceRulesTests
 {
     Chess[,] board = new Chess[10, 9];
 
+    T Place<T>(ChessGroup group, ChessType type, int x, int y) where T : Chess
+    {
+        return (T)Place(board, typeof(T), group, type, x, y);
+    }
+
     /// <summary>
     /// The object stays inactive, so Chess.Awake never adds the piece to ChessOnline's lists.
     /// </summary>
-    T Place<T>(ChessGroup group, ChessType type, int x, int y) where T : Chess
+    internal static Chess Place(Chess[,] board, Type kind, ChessGroup group, ChessType type, int x, int y)
     {
         var go = new GameObject(group + "_" + type);
         go.SetActive(false);
         go.AddComponent<SpriteRenderer>();
-        T chess = go.AddComponent<T>();
+        var chess = (Chess)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(kind).Invoke(go, null);
         chess.chessGroup = chess.chessModel.chessGroup = group;
         chess.chessType = chess.chessModel.type = type;
         chess.chessModel.x = (byte)x;

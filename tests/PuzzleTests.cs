@@ -44,14 +44,8 @@ public class PuzzleTests
                 var red = new List<Chess>();
                 for (int i = 0; i < data.Length; i += 4)
                 {
-                    var go = new GameObject("piece");
-                    go.SetActive(false);
-                    var chess = (Chess)typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(Kinds[data[i]]).Invoke(go, null);
-                    chess.chessGroup = chess.chessModel.chessGroup = data[i + 3] == 0 ? ChessGroup.Red : ChessGroup.Blue;
-                    chess.chessType = chess.chessModel.type = (ChessType)(data[i] == 0 ? 1 : data[i] * 2);
-                    chess.chessModel.x = (byte)data[i + 1];
-                    chess.chessModel.y = (byte)data[i + 2];
-                    board[data[i + 2], data[i + 1]] = chess;
+                    Chess chess = PieceRulesTests.Place(board, Kinds[data[i]], data[i + 3] == 0 ? ChessGroup.Red : ChessGroup.Blue,
+                        (ChessType)(data[i] == 0 ? 1 : data[i] * 2), data[i + 1], data[i + 2]);
                     if (chess.chessGroup == ChessGroup.Red)
                         red.Add(chess);
                 }
