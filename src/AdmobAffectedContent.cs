@@ -34,7 +34,7 @@ public class AdmobAffectedContent : MonoBehaviour, IBannerShow {
 
 		if (rect != null) {
 
-			rect.offsetMin = new Vector2(rect.anchoredPosition.x, top);
+			rect.offsetMin = new Vector2(rect.offsetMin.x, top);
 			
 		} else {
 

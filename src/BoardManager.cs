@@ -545,7 +545,7 @@ public class BoardManager : MonoBehaviour
                     AIEngine.HumanMove(new Vector2(SelectingChess.chessModel.x, SelectingChess.chessModel.y),
                         new Vector2(x, y), ChessOnline.instance.isMeMoveFirst);
             }
-            else
+            else if (ChessOnline.instance.chessMode != ChessMode.TwoPlayer)
             {
                 // This is the computer's side. If its chariot would return to one of its last
                 // three squares without being in check, a random legal target is used instead and
@@ -562,8 +562,9 @@ public class BoardManager : MonoBehaviour
                 AIEngine.HumanMove(new Vector2(SelectingChess.chessModel.x, SelectingChess.chessModel.y),
                         new Vector2(x, y), ChessOnline.instance.isMeMoveFirst);
             }
-            // record move
-            UIManager.instance.MoveState.Add(GB.ChessMoveToInt(SelectingChess.chessModel.x, SelectingChess.chessModel.y, x, y));
+            // record move; a replay's moves are already recorded
+            if (!isReviewing)
+                UIManager.instance.MoveState.Add(GB.ChessMoveToInt(SelectingChess.chessModel.x, SelectingChess.chessModel.y, x, y));
 
         }
         HideAllPoint();
@@ -872,7 +873,9 @@ public class BoardManager : MonoBehaviour
     {
         Guid task = Session;
         int move = AIEngine.GetAIMoveInt();
-        staticAIMove = move;
+        // A move searched for an earlier board is dropped.
+        if (task == Session)
+            staticAIMove = move;
     }
 
     IEnumerator _WaitToAIMove()
@@ -1070,7 +1073,10 @@ public class BoardManager : MonoBehaviour
     private void OnDestroy()
     {
         // These are static and the ChessOnline singleton lives on, so they are cleared here or the
-        // next board would inherit a pending AI move and stale pieces.
+        // next board would inherit a pending AI move and stale pieces. A running search ends first,
+        // so its move is cleared too and the engine is not freed under it.
+        if (thread != null)
+            thread.Join();
         staticAIMove = 0;
         AIEngine.FreeEngine();
         ChessOnline.instance.chessBlue.Clear();

@@ -88,6 +88,11 @@ public class GameTests
         string undone = Driver.Run("click undo", "wait 1", "show");
         Assert.Contains("7 . 砲 . . . . . 砲 .", undone);
         Assert.Equal(ChessGroup.Blue, ChessOnline.instance.groupToAction);
+
+        // Blue's chariot goes back to a point it left, as typed: the computer's repetition rule is not blue's.
+        string back = Driver.Run("tap 0 9", "tap 0 8", "wait 1", "tap 0 3", "tap 0 4", "wait 1", "tap 0 8", "tap 3 8", "wait 1",
+            "tap 2 3", "tap 2 4", "wait 1", "tap 3 8", "tap 0 8", "wait 1", "show");
+        Assert.Contains("8 車 . . . . . . . .", back);
     }
 
     [Fact]
@@ -107,6 +112,7 @@ public class GameTests
         string replay = Driver.Run("click play", "wait 30", "show");
         Assert.Contains("4 . . . . 炮 . . . .", replay);
         Assert.True(BoardManager.instance.isPause);
+        Assert.Equal(ChessOnline.instance.reviewModeData.Split(',').Length, UIManager.instance.MoveState.Count);
 
         Driver.ToMenu();
         Driver.Run("click history", "wait 1", "click clear", "click no");
