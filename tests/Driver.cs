@@ -45,15 +45,21 @@ static class Driver
         GameData.GetData().savedGame = default(SavedGameData);
     }
 
+    public static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
     static void Boot()
     {
         if (booted)
             return;
         booted = true;
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        Port = FreePort();
         GameServer.Server.Start(Port);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory().FullName);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "ws://127.0.0.1:" + Port + "/");

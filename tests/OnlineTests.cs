@@ -1,6 +1,8 @@
 using System.Collections.Concurrent;
+using System.Net;
 using System.Threading;
 using WebSocketSharp;
+using WebSocketSharp.Server;
 using Xunit;
 using ZaldeTro;
 
@@ -32,6 +34,33 @@ public class OnlineTests
             Thread.Sleep(200);
             Assert.Contains(received, msg => msg is QuickJoinResultMessage join && join.youAreInSlot == 2);
             Assert.Contains(received, msg => msg is MoveResultMessage move && move.move == GB.ChessMoveToInt(1, 2, 4, 2));
+        }
+    }
+
+    class CloseAtOnce : WebSocketBehavior
+    {
+        protected override void OnOpen() { Sessions.CloseSession(ID); }
+    }
+
+    [Fact]
+    public void AServerClosingWithNoReasonLeavesTheClientUnconnected()
+    {
+        Driver.ToMenu();
+        int port = Driver.FreePort();
+        var server = new WebSocketServer(IPAddress.Loopback, port);
+        server.AddWebSocketService<CloseAtOnce>("/");
+        server.Start();
+        try
+        {
+            Websocket.instance.Connect("ws://127.0.0.1:" + port + "/", null);
+            Driver.Run(true, "wait 1");
+            Assert.False(Websocket.instance.IsConnected);
+        }
+        finally
+        {
+            server.Stop();
+            Websocket.instance.Connect("ws://127.0.0.1:" + Driver.Port + "/", null);
+            Driver.Run(true, "wait 1");
         }
     }
 }

@@ -1,35 +1,24 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
 using Xunit;
 using ZaldeTro;
 
-public class ProtocolTests : IDisposable
+public class ProtocolTests
 {
     const string Key = "AES_KEY_16_CHARS";
 
-    bool createdTable;
-
     /// <summary>
-    /// Websocket.Awake fills the incoming message table and throws when it is filled twice, so a
-    /// table made here (on an object deactivated at once, so it never connects) is dropped again
-    /// for the host's boot.
+    /// Websocket.Awake fills the incoming message table; before the host's boot a Websocket made
+    /// here fills it (on an object deactivated at once, so it never connects).
     /// </summary>
     public ProtocolTests()
     {
         if (EndPoint.incomingMessageDictionary == null)
-        {
-            createdTable = true;
             new GameObject("websocket").AddComponent<Websocket>().gameObject.SetActive(false);
-        }
         EndPoint.KEY = Key;
-    }
-
-    public void Dispose()
-    {
-        if (createdTable)
-            EndPoint.incomingMessageDictionary = null;
     }
 
     static byte[] Padded(string text, int length)
@@ -69,6 +58,8 @@ public class ProtocolTests : IDisposable
         byte[] bytes = new CommonMessage { flag = 3, requestData = "room7" }.ToBytes();
         Assert.Equal(new byte[] { 1, 1, 1, 0 }, bytes.Take(4));
         Assert.Equal(new byte[] { 3 }.Concat(Padded("room7", 32)), AES.Decrypt(bytes.Skip(4).ToArray(), Key));
+        byte[] noData = new CommonMessage { flag = 3, requestData = null }.ToBytes();
+        Assert.Equal(new byte[] { 3 }.Concat(new byte[32]), AES.Decrypt(noData.Skip(4).ToArray(), Key));
 
         byte[] payload = new byte[] { 1, 0, 0, 0, 0 }.Concat(Padded("42", 32)).ToArray();
         byte[] incoming = new byte[] { 1, 3, 1, 0 }.Concat(AES.Encrypt(payload, Key)).ToArray();
@@ -84,5 +75,24 @@ public class ProtocolTests : IDisposable
         Assert.Null(BaseMessage.ParseBytesMessage(null));
         Assert.Null(BaseMessage.ParseBytesMessage(new byte[] { 1, 2, 0 }));
         Assert.Null(BaseMessage.ParseBytesMessage(new byte[] { 9, 9, 0, 0, 0, 0, 0, 0 }));
+    }
+
+    [Fact]
+    public void ASecondWebsocketWakesWithoutAnError()
+    {
+        Websocket current = Websocket.instance;
+        TextWriter error = Console.Error;
+        var written = new StringWriter();
+        Console.SetError(written);
+        try
+        {
+            new GameObject("websocket").AddComponent<Websocket>().gameObject.SetActive(false);
+        }
+        finally
+        {
+            Console.SetError(error);
+            Websocket.instance = current;
+        }
+        Assert.Equal("", written.ToString());
     }
 }

@@ -70,7 +70,7 @@ namespace ZaldeTro
 
         /// <summary>
         /// Registers every BaseMessage subclass marked INCOMING. Each one needs a unique
-        /// category/sub pair, because Dictionary.Add throws on a duplicate key.
+        /// category/sub pair; a later wake registers the same types again.
         /// </summary>
         protected void Awake()
         {
@@ -87,7 +87,7 @@ namespace ZaldeTro
                 if (header == null || header.Type != MessageType.INCOMING)
                     continue;
 
-                incomingMessageDictionary.Add(header.CategoryFlag * 256 + header.SubFlag, type);
+                incomingMessageDictionary[header.CategoryFlag * 256 + header.SubFlag] = type;
             }
         }
 
@@ -105,7 +105,9 @@ namespace ZaldeTro
             }
             else if (staticMessages.Count > 0)
             {
-                byte[] bytes = staticMessages.Dequeue();
+                byte[] bytes;
+                lock (staticMessages)
+                    bytes = staticMessages.Dequeue();
                 OnMessage(bytes);
             }
             else if (!string.IsNullOrEmpty(staticError))
@@ -113,7 +115,7 @@ namespace ZaldeTro
                 OnError(staticError);
                 staticError = null;
             }
-            else if (!string.IsNullOrEmpty(staticClose))
+            else if (staticClose != null)
             {
                 OnClose(staticClose);
                 staticClose = null;
@@ -259,8 +261,9 @@ namespace ZaldeTro
             }
 
             // Raw frame bytes are queued as-is. Text frames also arrive as bytes here and are not
-            // base64-decoded.
-            EndPoint.staticMessages.Enqueue(args.RawData);
+            // base64-decoded. The socket's thread adds while Update takes, so both lock the queue.
+            lock (EndPoint.staticMessages)
+                EndPoint.staticMessages.Enqueue(args.RawData);
         }
 
         public void Send(byte[] bytes)
@@ -298,9 +301,8 @@ namespace ZaldeTro
             foreach (var property in properties)
             {
                 var value = property.GetValue(this, null);
-                // A null string fails the "is string" test and then matches no Put overload, so it
-                // writes no bytes and every later field shifts.
-                if (value is string)
+                // A null string is written as an empty one, so the later fields keep their place.
+                if (property.PropertyType == typeof(string))
                 {
                     StringMessageAttr strAttr =
                         (StringMessageAttr)Attribute.GetCustomAttribute(property, typeof(StringMessageAttr));
@@ -308,7 +310,7 @@ namespace ZaldeTro
                         return null;
 
                     int length = strAttr.Length;
-                    buff.Put(value.ToString(), length);
+                    buff.Put(Convert.ToString(value), length);
                 }
                 else
                 {
