@@ -873,9 +873,7 @@ public class BoardManager : MonoBehaviour
     {
         Guid task = Session;
         int move = AIEngine.GetAIMoveInt();
-        // A move searched for an earlier board is dropped.
-        if (task == Session)
-            staticAIMove = move;
+        staticAIMove = move;
     }
 
     IEnumerator _WaitToAIMove()
